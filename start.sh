@@ -20,6 +20,10 @@ mysql -e "SET GLOBAL old_mode='UTF8_IS_UTF8MB3,NO_NULL_COLLATION_IDS';
           GRANT ALL ON talrotix.* TO 'talrotix'@'127.0.0.1';"
 mysql talrotix < banco.sql
 
+if ! porta_aberta 2525; then
+    setsid /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox run/mail \
+        > run/smtp.log 2>&1 < /dev/null &
+fi
 if ! porta_aberta 9000; then
     MONO_IOMAP=all setsid fastcgi-mono-server4 /applications=/:"$RAIZ/src" /socket=tcp:127.0.0.1:9000 \
         > run/fastcgi-mono.log 2>&1 < /dev/null &
@@ -29,7 +33,7 @@ if ! porta_aberta 8080; then
 fi
 
 for i in $(seq 60); do
-    curl -sf -o /dev/null "http://127.0.0.1:8080/Service1.asmx?wsdl" && break
+    curl -sf -o /dev/null "http://127.0.0.1:8080/Service1.asmx?wsdl" && porta_aberta 2525 && break
     sleep 1
 done
 curl -sf -o /dev/null "http://127.0.0.1:8080/Service1.asmx?wsdl"

@@ -105,7 +105,7 @@ namespace webServiceTalroTix
                     TextoMensagem += "TalroTix Automação";
 
                     DadosEmail.Body = TextoMensagem;
-                    System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient("smtp.empresa.example",587);
+                    System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient();
                     SMTPCliente.Credentials = new System.Net.NetworkCredential("suporte@empresa.example", "SENHA_SMTP", "");
                     SMTPCliente.Send(DadosEmail);
 
@@ -191,7 +191,7 @@ namespace webServiceTalroTix
                         TextoMensagem += "===========================================";
 
                         DadosEmail.Body = TextoMensagem;
-                        System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient("smtp.empresa.example", 587);
+                        System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient();
                         SMTPCliente.Credentials = new System.Net.NetworkCredential("suporte@empresa.example","SENHA_SMTP","");
                        
                         return RetornoConsulta;
@@ -215,7 +215,7 @@ namespace webServiceTalroTix
                     TextoMensagem += "TalroTix Automação";
 
                     DadosEmail.Body = TextoMensagem;
-                    System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient("smtp.empresa.example", 587);
+                    System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient();
                     SMTPCliente.Credentials = new System.Net.NetworkCredential("suporte@empresa.example", "SENHA_SMTP", "");
                     SMTPCliente.Send(DadosEmail);
                     
@@ -256,7 +256,7 @@ namespace webServiceTalroTix
                         RetornoConsulta = new DadosLiberacao(false, "Cliente não localizado!");
 
                     GeraLog("Retorno do WebService: ");
-                    GeraLog("   - Liberação......: " + RetornoConsulta.ToString());
+                    GeraLog("   - Liberação......: " + RetornoConsulta.LiberacaoOK);
                     GeraLog("   - Observacao.....: " + RetornoConsulta.Observacao);
                      
                     System.Net.Mail.MailMessage DadosEmail = new System.Net.Mail.MailMessage();
@@ -284,7 +284,7 @@ namespace webServiceTalroTix
                     TextoMensagem += "===========================================";
 
                     DadosEmail.Body = TextoMensagem;
-                    System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient("smtp.empresa.example", 587);
+                    System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient();
                     SMTPCliente.Credentials = new System.Net.NetworkCredential("suporte@empresa.example","SENHA_SMTP","");
                     SMTPCliente.Send(DadosEmail);
                     
@@ -309,7 +309,7 @@ namespace webServiceTalroTix
                     TextoMensagem += "TalroTix Automação";
 
                     DadosEmail.Body = TextoMensagem;
-                    System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient("smtp.empresa.example",587);
+                    System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient();
                     SMTPCliente.Credentials = new System.Net.NetworkCredential("suporte@empresa.example", "SENHA_SMTP", "");
                     SMTPCliente.Send(DadosEmail);
                     

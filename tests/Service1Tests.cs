@@ -42,6 +42,17 @@ namespace webServiceTalroTix.Tests
             return Dir.FullName;
         }
 
+        // The bodies (base64) of the mails that the SMTP stand-in left in run/mail/new.
+        static string[] Emails()
+        {
+            return Directory.GetFiles(Path.Combine(Raiz(), "run", "mail", "new")).Select(Arquivo =>
+            {
+                var Texto = File.ReadAllText(Arquivo).Replace("\r\n", "\n");
+                var Corpo = Texto.Substring(Texto.IndexOf("\n\n") + 2).Replace("\n", "");
+                return Encoding.UTF8.GetString(Convert.FromBase64String(Corpo));
+            }).ToArray();
+        }
+
         [Fact]
         public async Task Wsdl_ListaAsTresOperacoes()
         {
@@ -96,6 +107,40 @@ namespace webServiceTalroTix.Tests
         {
             var Dados = Chama("GetDadosCliente", ("CNPJ", "00000000000000"), ("NomeRazao", ""));
             Assert.Equal("-1", Campo(Dados, "Codigo"));
+        }
+
+        [Fact]
+        public void GetDadosCliente_ErroNaLeitura_RespondeErroEAvisaOSuporte()
+        {
+            var Antes = Emails().Length;
+            var Dados = Chama("GetDadosCliente", ("CNPJ", "55444333000122"), ("NomeRazao", ""));
+            Assert.Equal("ERRO", Campo(Dados, "Codigo"));
+            Assert.Contains(Emails(), Corpo => Corpo.Contains("Mensagem de Erro.: " + Campo(Dados, "CNPJ")));
+            Assert.True(Emails().Length > Antes);
+        }
+
+        [Fact]
+        public void SetLiberacao_ClienteAtivo_LiberaEEnviaEmail()
+        {
+            var Motivo = "Renovação " + Guid.NewGuid();
+            var Liberacao = Chama("SetLiberacao", ("CNPJ", "11222333000181"), ("Motivo", Motivo), ("LiberadoPor", "Ana Suporte"),
+                                  ("ValorVenda", "100"), ("NFe", "S"), ("VersaoNFe", "4.00"), ("SIGCupom", "N"), ("SPEDFiscal", "N"), ("SPEDPisCofins", "N"));
+            Assert.Equal("true", Campo(Liberacao, "LiberacaoOK"));
+            Assert.Equal("Liberação disponível para Download!", Campo(Liberacao, "Observacao"));
+
+            var Corpo = Assert.Single(Emails(), c => c.Contains(Motivo));
+            Assert.Contains("CNPJ............: 11222333000181", Corpo);
+            Assert.Contains("Liberado Por....: Ana Suporte", Corpo);
+        }
+
+        [Theory]
+        [InlineData("99888777000166", "Cliente Inativo")]
+        [InlineData("00000000000000", "Cliente não localizado!")]
+        public void SetLiberacao_ClienteInativoOuDesconhecido_NaoLibera(string CNPJ, string Observacao)
+        {
+            var Liberacao = Chama("SetLiberacao", ("CNPJ", CNPJ), ("Motivo", "Teste"), ("LiberadoPor", "Ana Suporte"));
+            Assert.Equal("false", Campo(Liberacao, "LiberacaoOK"));
+            Assert.Equal(Observacao, Campo(Liberacao, "Observacao"));
         }
     }
 }

@@ -8,3 +8,7 @@ REPLACE INTO clientes (codigo, razao_social, nome, endereco, numero, bairro, cid
    '1234567890', '11222333000181', '2020-01-15', 'ativa@cliente.example', 'Maria', 'ABC123', NULL, 'NFe', NULL, '4.00', '1'),
   (9002, 'Indústria Teste Inativa SA', 'Fábrica Parada', 'Rua B', '20', 'Bairro B', 'Londrina', 'PR', '4333330000',
    '0987654321', '99888777000166', '2019-05-20', 'inativa@cliente.example', 'João', '', NULL, '', NULL, '3.10', '0');
+
+-- A zero date that MySql.Data can't read: GetDadosCliente's error path.
+REPLACE INTO clientes (codigo, razao_social, nome, cnpj, data_Cadastro, ativo) VALUES
+  (9003, 'Cadastro Com Data Zerada', 'Data Zerada', '55444333000122', '0000-00-00', '1');
