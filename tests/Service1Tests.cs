@@ -115,8 +115,9 @@ namespace webServiceTalroTix.Tests
             var Antes = Emails().Length;
             var Dados = Chama("GetDadosCliente", ("CNPJ", "55444333000122"), ("NomeRazao", ""));
             Assert.Equal("ERRO", Campo(Dados, "Codigo"));
-            Assert.Contains(Emails(), Corpo => Corpo.Contains("Mensagem de Erro.: " + Campo(Dados, "CNPJ")));
-            Assert.True(Emails().Length > Antes);
+            var Depois = Emails();
+            Assert.True(Depois.Length > Antes);
+            Assert.Contains(Depois, Corpo => Corpo.Contains("Mensagem de Erro.: " + Campo(Dados, "CNPJ")));
         }
 
         [Fact]
