@@ -36,6 +36,8 @@ namespace webServiceTalroTix
                     Conexao.Close();
             }
         
+        private static readonly object TravaLog = new object();
+
         public void GeraLog(String Texto)
         {
             string FNLog = string.Format("{0:yyyyMMdd}", DateTime.Now) + ".log";
@@ -44,14 +46,17 @@ namespace webServiceTalroTix
             if (!Directory.Exists(DirLog))
                 Directory.CreateDirectory(DirLog);
 
-            FileStream fLog = new FileStream(DirLog + @"\" + FNLog, FileMode.Append);
-            StreamWriter wLog = new StreamWriter(fLog);
-            
-            try
+            lock (TravaLog)
             {
-                wLog.WriteLine(string.Format("{0:HH:mm:ss}", DateTime.Now) +" - "+Texto);
+                FileStream fLog = new FileStream(DirLog + @"\" + FNLog, FileMode.Append);
+                StreamWriter wLog = new StreamWriter(fLog);
+                
+                try
+                {
+                    wLog.WriteLine(string.Format("{0:HH:mm:ss}", DateTime.Now) +" - "+Texto);
+                }
+                finally {wLog.Close();}
             }
-            finally {wLog.Close();}
         }
         #endregion
 

@@ -75,6 +75,15 @@ namespace webServiceTalroTix.Tests
         }
 
         [Fact]
+        public void ValidaUsuario_ChamadasSimultaneas_TodasGravamOLog()
+        {
+            var Chamadas = Enumerable.Range(0, 20).Select(_ => Task.Factory.StartNew(
+                () => Chama("ValidaUsuario", ("Nome", "teste"), ("Senha", "senha123")), TaskCreationOptions.LongRunning)).ToArray();
+            Task.WaitAll(Chamadas);
+            Assert.All(Chamadas, c => Assert.Equal("1", Campo(c.Result, "Valido")));
+        }
+
+        [Fact]
         public void ValidaUsuario_SenhaErrada_NaoLocaliza()
         {
             var Usuario = Chama("ValidaUsuario", ("Nome", "teste"), ("Senha", "errada"));
