@@ -184,8 +184,8 @@ namespace webServiceTalroTix
                         TextoMensagem += "\r\n";
                         TextoMensagem += "WebService - GetDadosCliente\r\n";
                         TextoMensagem += "  Parâmetros Entrada:\r\n";
-                        TextoMensagem += "    - CNPJ.........: " + RetornoConsulta.CNPJ + "\r\n";
-                        TextoMensagem += "    - Nome / Razão.: " + RetornoConsulta.RazaoSocial +"\r\n";
+                        TextoMensagem += "    - CNPJ.........: " + CNPJ + "\r\n";
+                        TextoMensagem += "    - Nome / Razão.: " + NomeRazao +"\r\n";
                         TextoMensagem += "  Retorno:\r\n";
                         TextoMensagem += "    - Código.......: " + RetornoConsulta.Codigo +"\r\n";
                         TextoMensagem += "    - Razão Social.: " + RetornoConsulta.RazaoSocial +"\r\n";
@@ -198,7 +198,8 @@ namespace webServiceTalroTix
                         DadosEmail.Body = TextoMensagem;
                         System.Net.Mail.SmtpClient SMTPCliente = new System.Net.Mail.SmtpClient();
                         SMTPCliente.Credentials = new System.Net.NetworkCredential("suporte@empresa.example","SENHA_SMTP","");
-                       
+                        SMTPCliente.Send(DadosEmail);
+
                         return RetornoConsulta;
 
                 }
