@@ -24,8 +24,7 @@ namespace webServiceTalroTix
                 String StringdeConexao = System.Configuration.ConfigurationManager.ConnectionStrings["servidor"].ConnectionString;
 
                 GeraLog("Conexão com o BD: " + new MySqlConnectionStringBuilder(StringdeConexao).Server);
-                MySqlConnection Conexao = null;
-                Conexao = new MySqlConnection(StringdeConexao);
+                MySqlConnection Conexao = new MySqlConnection(StringdeConexao);
                 Conexao.Open();
                 return Conexao;
             }
